@@ -90,7 +90,7 @@ namespace UnityEngine {
 				if (Call(b, "Start") is IEnumerator routine) { b.StartCoroutine(routine); }
 			}
 			foreach (MonoBehaviour b in live) { Call(b, "Update"); }
-			foreach (Routine r in waiting) { if (routines.Contains(r) && time >= r.until) { Step(r); } }
+			foreach (Routine r in waiting) { if (time >= r.until) { Step(r); } }
 			foreach (AsyncOperation load in loads.ToArray()) {
 				load.progress += 0.25f;
 				if (load.progress < 1) { continue; }
